@@ -187,15 +187,15 @@ public class BallPickUpData : MonoBehaviour {
 			return;
 		}
 		int tmpVal = 1;
-		// If TryParse fails it writes 0 to the out value, so the default stored in tmpVal just
-		// before is not kept; a bad field loads as 0.
-		int.TryParse (getData [0], out tmpVal);
+		// TryParse writes 0 to its out value when it fails, so it parses into its own variable
+		// and a bad field keeps the default stored in tmpVal just before.
+		tmpVal = int.TryParse (getData [0], out int speed) ? speed : tmpVal;
 		lvSpeed = tmpVal;
 		tmpVal = 1;
-		int.TryParse (getData [1], out tmpVal);
+		tmpVal = int.TryParse (getData [1], out int rare) ? rare : tmpVal;
 		lvRare = tmpVal;
 		tmpVal = INITIAL_LIMIT_BALL;
-		int.TryParse (getData [2], out tmpVal);
+		tmpVal = int.TryParse (getData [2], out int limit) ? limit : tmpVal;
 		limitBalls = tmpVal;
 		tmpVal = 0;
 		int.TryParse (getData [3], out tmpVal);

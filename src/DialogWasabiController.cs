@@ -100,6 +100,7 @@ public class DialogWasabiController : MonoBehaviour {
             if (sb.Length != 0) sb.Append(",");
             sb.Append(scheme);
         }
+        URLSchemeChecker.CheckInstalled(sb.ToString(), gameObject);
     }
 
     int numOfWasabiBonusApps = 0;

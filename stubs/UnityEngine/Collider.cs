@@ -1,0 +1,5 @@
+namespace UnityEngine {
+    public class Collider : Component {
+        public bool isTrigger;
+    }
+}

@@ -1,0 +1,6 @@
+namespace UnityEngine {
+    /// <summary>Passed to OnCollisionEnter.</summary>
+    public class Collision {
+        internal Collision() { }
+    }
+}

@@ -1,0 +1,5 @@
+namespace UnityEngine {
+    public enum ForceMode {
+        Acceleration
+    }
+}

@@ -1,0 +1,5 @@
+namespace UnityEngine {
+    public struct RaycastHit {
+        public Collider collider;
+    }
+}

@@ -1,0 +1,5 @@
+namespace UnityEngine.UI {
+    public struct ColorBlock {
+        public Color pressedColor;
+    }
+}

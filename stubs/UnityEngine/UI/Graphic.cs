@@ -1,0 +1,5 @@
+namespace UnityEngine.UI {
+    public class Graphic : Component {
+        public Color color = Color.white;
+    }
+}

@@ -1,0 +1,5 @@
+namespace UnityEngine.UI {
+    public class Image : Graphic {
+        public Sprite sprite;
+    }
+}

@@ -1,0 +1,5 @@
+namespace UnityEngine.UI {
+    public class ScrollRect : Component {
+        public float verticalNormalizedPosition;
+    }
+}

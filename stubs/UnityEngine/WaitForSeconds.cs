@@ -1,0 +1,6 @@
+namespace UnityEngine {
+    public sealed class WaitForSeconds {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+}
