@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Linq;
 using System.Reflection;
@@ -327,7 +326,7 @@ public static class Scenes {
     }
 
     /// <summary>A TextLocalizer with its serialized texts, as the scene gives them.</summary>
-    static void Localized(Text text, string english, string japanese) {
+    public static void Localized(Text text, string english, string japanese) {
         TextLocalizer localizer = text.gameObject.AddComponent<TextLocalizer>();
         typeof(TextLocalizer).GetField("sEnglish", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(localizer, english);
         typeof(TextLocalizer).GetField("sJapanese", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(localizer, japanese);

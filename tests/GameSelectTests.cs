@@ -201,21 +201,17 @@ public class GameSelectTests {
     [Fact]
     public void TextsFollowTheSystemLanguage() {
         Play.Start(SystemLanguage.Japanese);
-        Play.Step(0.1f);
-        Assert.Equal("ボールを拾う", Play.Text("PickUpButton/Label"));
         Text own = new GameObject("Own").AddComponent<Text>();
         own.text = "scene";
-        TextLocalizer localizer = own.gameObject.AddComponent<TextLocalizer>();
-        typeof(TextLocalizer).GetField("sEnglish", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(localizer, "one◆two");
+        Scenes.Localized(own, "one◆two", "");
         Play.Step(0.1f);
+        Assert.Equal("ボールを拾う", Play.Text("PickUpButton/Label"));
         Assert.Equal("scene", own.text);
         Play.Start();
+        own = new GameObject("Own").AddComponent<Text>();
+        Scenes.Localized(own, "one◆two", "");
         Play.Step(0.1f);
         Assert.Equal("Pick up balls", Play.Text("PickUpButton/Label"));
-        own = new GameObject("Own").AddComponent<Text>();
-        localizer = own.gameObject.AddComponent<TextLocalizer>();
-        typeof(TextLocalizer).GetField("sEnglish", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(localizer, "one◆two");
-        Play.Step(0.1f);
         Assert.Equal("one\ntwo", own.text);
     }
 
