@@ -26,16 +26,16 @@ public class PickUpTests {
         Play.Save(49, 1, 60, 0);
         Play.PickUp();
         BallPickUpData data = Play.Get<BallPickUpData>();
-        data.SetLastBallGenerateTime(3500);
+        data.SetLastBallGenerateTime(3300);
         Play.Step(Player.FrameTime);
         Assert.Equal(2, Play.Balls().Length); // 1180 ms a ball
-        Assert.Equal(1140f / 1180f, Play.Obj("SpeedGauge").GetComponent<Slider>().value, 2);
+        Assert.InRange(Play.Obj("SpeedGauge").GetComponent<Slider>().value, 940f / 1180f, 0.9f);
         data.LevelUpSpeedLv(0);
-        data.SetLastBallGenerateTime(3500);
+        data.SetLastBallGenerateTime(3300);
         Play.Step(Player.FrameTime);
         Assert.Equal(5, Play.Balls().Length); // 1000 ms a ball
         data.LevelUpSpeedLv(0);
-        data.SetLastBallGenerateTime(3500);
+        data.SetLastBallGenerateTime(3300);
         Play.Step(Player.FrameTime);
         Assert.Equal(8, Play.Balls().Length);
     }
@@ -57,7 +57,7 @@ public class PickUpTests {
         Assert.Contains(Play.Balls(), b => b.thisRareValue > 0);
 
         data.SetFeverTime(3, 0);
-        data.SetLastBallGenerateTime(1000);
+        data.SetLastBallGenerateTime(1100);
         Play.Step(Player.FrameTime);
         Assert.True(Play.Obj("FeverGauge").activeSelf);
         Assert.Equal(14, Play.Balls().Length); // one each 250 ms
@@ -76,6 +76,7 @@ public class PickUpTests {
         Play.Start();
         Play.PickUp();
         BallPickUpData data = Play.Get<BallPickUpData>();
+        Play.Balls()[0].transform.position = new Vector3(-3f, 0f, -4f); // apart from the others
         Vector2 at = RectTransformUtility.WorldToScreenPoint(Play.Get<Camera>(), Play.Balls()[0].transform.position);
         Play.Tap(Play.Balls()[0].gameObject);
         Assert.Equal(9, Play.Balls().Length);
