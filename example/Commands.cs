@@ -110,8 +110,8 @@ public static class Commands {
             parts.Add("animator " + animator.state + "/" + animator.lastTrigger + string.Concat(animator.integers.Select(p => " " + p.Key + "=" + p.Value)));
         }
         BallForPick ball = go.GetComponent<BallForPick>();
-        Camera cam = (Camera)UnityEngine.Object.FindObjectOfType(typeof(Camera));
-        if (ball != null && cam != null) {
+        Camera cam = ball == null ? null : (Camera)UnityEngine.Object.FindObjectOfType(typeof(Camera));
+        if (cam != null) {
             Vector2 p = RectTransformUtility.WorldToScreenPoint(cam, go.transform.position);
             parts.Add("ball type " + ball.typeNumber + ", tap " + p.x.ToString("F0") + " " + p.y.ToString("F0"));
         }
