@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class DataManager : SingletonMonoBehaviour<DataManager> {
     private const string CONFIG_FILE_NAME = "config.txt";
-    private const int INIT_NUM_OF_BALLS_FOR_FLICK_KICK = 10; // 本編の開始時に使うボールの数（WASABIボーナス抜き）
+    private const int INIT_NUM_OF_BALLS_FOR_MAIN_GAME = 10; // 本編の開始時に使うボールの数（WASABIボーナス抜き）
     private const int TITLE_WEBVIEW_MARGIN_TOP = 120;
     private const int TITLE_WEBVIEW_MARGIN_BOTTOM = 400;
 
@@ -133,7 +133,7 @@ public class DataManager : SingletonMonoBehaviour<DataManager> {
 
     /// <summary>本編の開始時に使うボールの数：基本数 + WASABIボーナス</summary>
     public int GetInitNumOfBallsForFlickKickGame() {
-        return INIT_NUM_OF_BALLS_FOR_FLICK_KICK + numOfWasabiBonus;
+        return INIT_NUM_OF_BALLS_FOR_MAIN_GAME + numOfWasabiBonus;
     }
 
     // --- 広告

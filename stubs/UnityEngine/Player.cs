@@ -66,9 +66,12 @@ namespace UnityEngine {
             }
         }
 
-        /// <summary>Presses the mouse at one screen point, moves it to the other and releases it.</summary>
+        /// <summary>
+        /// Presses the mouse at one screen point, moves it to the other and releases it: a frame
+        /// each 20 points at most, so no ball (60 points wide) falls between two frames.
+        /// </summary>
         public static void Drag(Vector3 from, Vector3 to) {
-            const int steps = 10;
+            int steps = Math.Max(10, (int)Math.Ceiling((to - from).magnitude / 20f));
             for (int i = 0; i <= steps + 1; i++) {
                 Input.down = i == 0;
                 Input.up = i == steps + 1;
