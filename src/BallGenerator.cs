@@ -37,7 +37,7 @@ public class BallGenerator : MonoBehaviour {
 	}
     public void CheckGeneratationTime(){
         TimeSpan diff = DateTime.Now - ballData.GetLastBallGenerateTime();
-        int mSpan = (int)(diff.TotalMilliseconds);
+        long mSpan = (long)(diff.TotalMilliseconds);
         int msPer2 = msPer;
         float remainedRate = ballData.GetFeverTimeRemainedRate();
         if (0.0f < remainedRate){
@@ -60,8 +60,8 @@ public class BallGenerator : MonoBehaviour {
             }
             nowFeverTime = 0;
         }
-		int count = mSpan / msPer2;
-		int mRest = mSpan % msPer2;
+		long count = mSpan / msPer2;
+		int mRest = (int)(mSpan % msPer2);
 		if (0 < count){
 			ballData.SetLastBallGenerateTime(mRest);
 			if (1 == count){
@@ -85,7 +85,7 @@ public class BallGenerator : MonoBehaviour {
         int iGene = UnityEngine.Random.Range(0, tfGenePoints.Length);
         objBallInst.transform.position = tfGenePoints[iGene].transform.position;
     }
-    void InitialCreateBalls(int numOfBalls){
+    void InitialCreateBalls(long numOfBalls){
         for(int i = 0; i < numOfBalls; i++){
             int typeNumber = BallTypeByRate();
             GameObject objBallInst = (GameObject)Instantiate(prefabBalls[typeNumber - 1]);

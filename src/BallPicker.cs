@@ -69,5 +69,6 @@ public class BallPicker : MonoBehaviour {
 
     public void ChangeEnable(bool isOn) {
         enablePick = isOn;
+        isMouseDown = false;
     }
 }

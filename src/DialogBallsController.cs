@@ -55,6 +55,13 @@ public class DialogBallsController : MonoBehaviour {
 	}
 
 	private void SetLabelValue() {
+        // Raised over every owned item before any icon is chosen, so an owned item also reveals
+        // the lock icons of earlier items.
+        for (int i = 0; i < ballData.GetMaxBallTypes(); i++) {
+            if (ballData.GetBallGetFlags(i) == 1 && upperBallRareLv < ballData.GetBallRareLv(i)) {
+                upperBallRareLv = ballData.GetBallRareLv(i);
+            }
+        }
         // Reusing existing children relies on them having been created in index order, one per
         // ball type.
         if (0 < tfScrollContent.childCount) { // すでに生成済みだったらそれを使う
@@ -88,12 +95,6 @@ public class DialogBallsController : MonoBehaviour {
         float tmpScoreRate = ballData.GetBallScoreRate(idx);
         string rateStr = tmpScoreRate.ToString("F1");
         string nameStr = ballData.GetBallName(idx);
-        // Raised before the icon is chosen, so an owned item reveals the lock icons of later items
-        // with higher generations in the same pass.
-        if (getFlag == 1 && upperBallRareLv < rareLv) {
-            upperBallRareLv = rareLv;
-        }
-
         Sprite icon;
         if (getFlag == 1) {
             // 画像切り替え

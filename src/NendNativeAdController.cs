@@ -129,6 +129,7 @@ public class NendNativeAdController : MonoBehaviour
         // The guard stops a failure while hidden from advancing the rotation a second time.
         if (this.isAdShown)
         {
+            countForRefresh = 0;
             HideAdWithAnim();
         }
     }

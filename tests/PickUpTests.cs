@@ -102,6 +102,24 @@ public class PickUpTests {
         Player.Drag(new Vector3(100f, 80f, 0f), new Vector3(540f, 80f, 0f));
         Assert.True(two[0] == null && two[1] == null);
         Assert.Equal("8", Play.Text("Hud/BP"));
+
+        // Turned off while pressed, and on again after the release: the mouse over a ball picks nothing.
+        BallPicker picker = Play.Get<BallPicker>();
+        picker.gameObject.AddComponent<PressTurnsPickingOff>();
+        BallForPick last = Play.Balls()[0];
+        last.transform.position = new Vector3(2f, 0f, -4f);
+        last.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Player.Drag(new Vector3(100f, 80f, 0f), RectTransformUtility.WorldToScreenPoint(Play.Get<Camera>(), last.transform.position));
+        picker.ChangeEnable(true);
+        Play.Step(0.1f);
+        Assert.False(last == null);
+    }
+
+    /// <summary>A press that opens a dialog, which turns picking off.</summary>
+    class PressTurnsPickingOff : MonoBehaviour {
+        void Update() {
+            if (Input.GetMouseButtonDown(0)) { GetComponent<BallPicker>().ChangeEnable(false); }
+        }
     }
 
     [Fact]
