@@ -54,7 +54,6 @@ public class NendNativeAdController : MonoBehaviour
 
             if (11 < this.countForRefresh)
             {
-                countForRefresh = 0;
                 HideAdWithAnim();
             }
 
@@ -106,6 +105,7 @@ public class NendNativeAdController : MonoBehaviour
         Animator anim = GetComponent<Animator>();
         anim.SetTrigger("HideAd");
         this.isAdShown = false;
+        this.countForRefresh = 0;
 
         iViewIndex++;
         if (nendAdNative.Views.Length <= iViewIndex)
@@ -129,7 +129,6 @@ public class NendNativeAdController : MonoBehaviour
         // The guard stops a failure while hidden from advancing the rotation a second time.
         if (this.isAdShown)
         {
-            countForRefresh = 0;
             HideAdWithAnim();
         }
     }

@@ -27,12 +27,12 @@ public class TextLocalizer : MonoBehaviour
     {
         UnityEngine.UI.Text text = GetComponent<UnityEngine.UI.Text>();
 
-        // A size below 1 means not set, so the Text's current size is kept.
-        if (text != null && fontSizeJp < 1) fontSizeJp = text.fontSize;
-        if (text != null && fontSizeEn < 1) fontSizeEn = text.fontSize;
-
         if (text != null)
         {
+            // A size below 1 means not set, so the Text's current size is kept.
+            if (fontSizeJp < 1) fontSizeJp = text.fontSize;
+            if (fontSizeEn < 1) fontSizeEn = text.fontSize;
+
             if (Application.systemLanguage == SystemLanguage.Japanese)
             {
                 // An empty Japanese string leaves the text from the scene unchanged, while the
