@@ -55,12 +55,11 @@ public class DialogBallsController : MonoBehaviour {
 	}
 
 	private void SetLabelValue() {
-        // Raised over every owned item before any icon is chosen, so an owned item also reveals
-        // the lock icons of earlier items.
-        for (int i = 0; i < ballData.GetMaxBallTypes(); i++) {
-            if (ballData.GetBallGetFlags(i) == 1 && upperBallRareLv < ballData.GetBallRareLv(i)) {
-                upperBallRareLv = ballData.GetBallRareLv(i);
-            }
+        // Raised to the highest owned generation before any icon is chosen, so an owned item also
+        // reveals the lock icons of earlier items.
+        int haveRareLvMax = ballData.GetBallHaveRareLvMax();
+        if (upperBallRareLv < haveRareLvMax) {
+            upperBallRareLv = haveRareLvMax;
         }
         // Reusing existing children relies on them having been created in index order, one per
         // ball type.
